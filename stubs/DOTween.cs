@@ -45,7 +45,7 @@ namespace DG.Tweening
         internal virtual void Goto(float position)
         {
             apply ??= begin();
-            apply(duration > 0 ? position / duration : 1);
+            apply(duration > 0 ? Math.Min(position / duration, 1) : 1);
         }
 
         internal void Update(float deltaTime)
@@ -58,7 +58,7 @@ namespace DG.Tweening
             time += deltaTime;
             if (loops >= 0 && time >= duration * loops)
             {
-                Goto(duration);
+                Goto(float.MaxValue);
                 this.Kill();
                 return;
             }

@@ -25,14 +25,14 @@ namespace UnityEngine
             {
                 map[c] = copy.Add((Component)Activator.CreateInstance(c.GetType()));
             }
-            foreach (var (c, n) in map.Where(p => p.Key is Component).ToArray())
+            foreach (var c in from.components)
             {
                 for (var t = c.GetType(); t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         var v = f.GetValue(c);
-                        f.SetValue(n, v != null && map.TryGetValue(v, out var m) ? m : v);
+                        f.SetValue(map[c], v != null && map.TryGetValue(v, out var m) ? m : v);
                     }
                 }
             }
