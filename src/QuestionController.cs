@@ -44,13 +44,13 @@ public class QuestionController : MonoBehaviour
 
     public void SayError()
     {
-        AudioManager.i.PlayClip(AudioManager.i.correct);
+        AudioManager.i.PlayClip(AudioManager.i.error);
         dialogueSystem.JustSay("Попробуй ещё раз.");
     }
 
     public void SayCorrectAnswer()
     {
-        AudioManager.i.PlayClip(AudioManager.i.error);
+        AudioManager.i.PlayClip(AudioManager.i.correct);
         dialogueSystem.JustSay("Правильно, молодец пионер.");
     }
 

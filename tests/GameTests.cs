@@ -113,12 +113,12 @@ public class GameTests
         Assert.Equal("Сколько будет 2 + 2?"[..scene.lineText.text.Length], scene.lineText.text);
         Assert.Equal(new[] { "3", "4", "5" }, scene.Answers.Select(a => a.gameObject.GetComponent<TextMeshProUGUI>().text));
         Assert.True(scene.questionWindow.isActiveWithTween);
-        scene.Answer(1);
+        Assert.Contains("plays once error", Printed(() => scene.Answer(1)));
         scene.Wait(1);
         Assert.Equal("Попробуй ещё раз.", scene.lineText.text);
         Assert.False(Enabled(0));
         Assert.True(Enabled(1) && Enabled(2));
-        scene.Answer(2);
+        Assert.Contains("plays once correct", Printed(() => scene.Answer(2)));
         scene.Wait(0.6f);
         Assert.Equal("Правильно, молодец пионер."[..scene.lineText.text.Length], scene.lineText.text);
         Assert.False(scene.questionWindow.gameObject.activeSelf);
