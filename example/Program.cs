@@ -33,13 +33,13 @@ while ((line = Console.ReadLine()) != null)
 static void Show(Scene scene)
 {
     var position = scene.mover.transform.position;
-    var target = scene.points[(int)Scene.Get(scene.mover, "targetPointIndex")];
-    var where = position == target.transform.position ? "at" : "heading to";
-    Console.WriteLine($"  character at ({position.x:0.##}, {position.y:0.##}), {where} point {scene.points.IndexOf(target) + 1}");
+    var target = (int)Scene.Get(scene.mover, "targetPointIndex");
+    var where = position == scene.points[target].transform.position ? "at" : "heading to";
+    Console.WriteLine($"  character at ({position.x:0.##}, {position.y:0.##}), {where} point {target + 1}");
     Console.Write("  points:");
-    foreach (var point in scene.points)
+    for (int i = 0; i < scene.points.Count; i++)
     {
-        Console.Write($" {scene.points.IndexOf(point) + 1} {point.pointType} ({point.gameObject.GetComponent<SpriteRenderer>().sprite.name})");
+        Console.Write($" {i + 1} {scene.points[i].pointType} ({scene.points[i].gameObject.GetComponent<SpriteRenderer>().sprite.name})");
     }
     Console.WriteLine();
     if (scene.dialogueBox.activeSelf)
@@ -49,10 +49,11 @@ static void Show(Scene scene)
     }
     var window = scene.questionWindow;
     Console.WriteLine($"  question window: {(!window.gameObject.activeSelf ? "closed" : window.isActiveWithTween ? "open" : "closing")}");
-    for (int i = 0; window.gameObject.activeSelf && i < scene.Answers.Count; i++)
+    var answers = scene.Answers;
+    for (int i = 0; window.gameObject.activeSelf && i < answers.Count; i++)
     {
-        var enabled = scene.Answers[i].gameObject.GetComponent<UnityEngine.UI.Button>().interactable;
-        Console.WriteLine($"    {i + 1}. {scene.Answers[i].gameObject.GetComponent<TMPro.TextMeshProUGUI>().text}{(enabled ? "" : " (disabled)")}");
+        var enabled = answers[i].gameObject.GetComponent<UnityEngine.UI.Button>().interactable;
+        Console.WriteLine($"    {i + 1}. {answers[i].gameObject.GetComponent<TMPro.TextMeshProUGUI>().text}{(enabled ? "" : " (disabled)")}");
     }
     Console.WriteLine($"  end screen: {(scene.endScreen.gameObject.activeSelf ? "open" : "closed")}");
 }
