@@ -107,9 +107,10 @@ public class Scene
     /// </summary>
     public void Answer(int number)
     {
-        if (number >= 1 && number <= Answers.Count && Answers[number - 1].gameObject.GetComponent<Button>().interactable)
+        var answers = Answers;
+        if (number >= 1 && number <= answers.Count && answers[number - 1].gameObject.GetComponent<Button>().interactable)
         {
-            Answers[number - 1].ClickBtn();
+            answers[number - 1].ClickBtn();
         }
         Engine.Frame(FrameLength);
     }
