@@ -48,7 +48,7 @@ public class BaseWindowsTween : MonoBehaviour
 
             tween = DOTween.Sequence()
                 .Append(transform.DOScale(new Vector2(1f, 0.1f), duration))
-                .Append(transform.DOScale(new Vector2(1f, 1f), duration * 0.7f))
+                .Append(transform.DOScale(Vector2.one, duration * 0.7f))
                 .SetEase(Ease.OutExpo)
                 .SetLink(gameObject);
         }
@@ -57,7 +57,7 @@ public class BaseWindowsTween : MonoBehaviour
         {
             // The scale is reset to full first, so closing always animates from the opened size
             // even if the open was interrupted.
-            transform.localScale = new Vector2(1f, 1f);
+            transform.localScale = Vector2.one;
             tween = DOTween.Sequence()
                 .Append(transform.DOScale(new Vector2(1f, 0.1f), duration))
                 .Append(transform.DOScale(Vector2.zero, duration * 0.7f))
