@@ -186,7 +186,7 @@ public class DialogueSystem : MonoBehaviour
     {
         // With textSpeed 0.05, a 40-character line takes about 2 s; WaitForSeconds follows
         // Time.timeScale.
-        foreach (var letter in text.ToCharArray())
+        foreach (var letter in text)
         {
             dialogueText.text += letter;
             yield return new WaitForSeconds(textSpeed);
